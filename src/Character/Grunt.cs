@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Game.Character
+{
+    class Grunt : EnemyBase
+    {
+        public Grunt() { }
+
+        /// <summary>
+        /// Advances the shared enemy state machine once per frame.
+        /// </summary>
+        private void Update()
+        {
+            UpdateEnemy();
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace Game.UI.Template
+{
+    using TMPro;
+    using UnityEngine;
+
+    public class TextTemplate : MonoBehaviour
+    {
+        /// <summary>
+        /// Data used as reference to modified all Text components
+        /// </summary>
+        [SerializeField] TextTemplateData textTemplateData;
+
+        private void Start()
+        {
+            UpdateText();
+        }
+
+        /// <summary>
+        /// Requires a TextMeshProUGUI on the same object and an assigned data asset.
+        /// </summary>
+        internal void UpdateText()
+        {
+            TextMeshProUGUI targetText = GetComponent<TextMeshProUGUI>();
+
+            // Font Data is optional
+            if (textTemplateData.Font == null)
+            {
+                return;
+            }
+
+            // Graphic
+            targetText.font                  = textTemplateData.Font;
+            targetText.fontSize               = textTemplateData.Size;
+            targetText.fontSizeMin  = textTemplateData.SizeMin ;
+            targetText.fontSizeMax  = textTemplateData.SizeMax ;
+            targetText.enableAutoSizing = textTemplateData.EnableAutoSizing;
+            targetText.color                 = textTemplateData.Color;
+            targetText.fontSharedMaterial      = textTemplateData.Material;
+            targetText.fontStyle              = textTemplateData.FontStyle;
+        }
+    }
+}
