@@ -37,10 +37,11 @@ namespace Game.Audio {
 		}
 
 		/// <summary>
-		/// Same as the flat overload, but with full 3D spatial blend.
+		/// Same as the flat overload, but at the position and with full 3D spatial blend.
 		/// </summary>
 		public AudioObject PlayAudio(Vector3 position, SfxType audioType) {
 			AudioObject ao = PlayAudio(audioType);
+			ao.transform.position = position;
 			ao.Is2D = false;
 			return ao;
 		}

@@ -11,16 +11,11 @@ namespace Game.Gameplay
 
 		[SerializeField] private Transform firePoint;
 
-		float rangeSqrt;
-
 		public override void Init(BuildingType type, GameManager gameManager)
 		{
 			base.Init(type, gameManager);
 			prefabLibrary = Global.ResourcesManager.PrefabLibrary;
 			InitRangeLine();
-			// Computed from the default range because Activate, which loads the upgrade stats,
-			// runs later.
-			rangeSqrt = range * range;
 		}
 
 		private void Update()
@@ -34,9 +29,8 @@ namespace Game.Gameplay
 				targetEnemy = gameManager.WaveManager.GetEnemyInRange(transform.position, range);
 			else if (IsFiring)
 			{
-				// Squared distance avoids a square root. rangeSqrt is set once in Init, so it
-				// keeps the starting range even after an upgrade changes range.
-				if (Vector3.SqrMagnitude(transform.position - targetEnemy.transform.position) <= rangeSqrt)
+				// Squared distance avoids a square root; range follows the current level.
+				if (Vector3.SqrMagnitude(transform.position - targetEnemy.transform.position) <= range * range)
 				{
 					ProjectilePiercing projectile = Instantiate(prefabLibrary.PiercingProjectilePrefab, gameManager.WorldBuilder.DynamicObjectsHolder);
 					projectile.transform.position = firePoint.position;

@@ -11,15 +11,11 @@ namespace Game.Gameplay
 
 		[SerializeField] private Transform firepoint;
 
-		float rangeSqrt;
-
 		public override void Init(BuildingType type, GameManager gameManager)
 		{
 			base.Init(type, gameManager);
 			prefabLibrary = Global.ResourcesManager.PrefabLibrary;
 			InitRangeLine();
-			// Keeps the range from before activation; upgrades do not refresh it.
-			rangeSqrt = range * range;
 		}
 
 		void Update()
@@ -31,7 +27,7 @@ namespace Game.Gameplay
 				targetEnemy = gameManager.WaveManager.GetEnemyInRange(transform.position, range);
 			else if (IsFiring)
 			{
-				if (Vector3.SqrMagnitude(transform.position - targetEnemy.transform.position) <= rangeSqrt)
+				if (Vector3.SqrMagnitude(transform.position - targetEnemy.transform.position) <= range * range)
 				{
 					ProjectileSplash projectile = Instantiate(prefabLibrary.SplashProjectilePrefab, gameManager.WorldBuilder.DynamicObjectsHolder);
 					projectile.transform.position = firepoint.position;

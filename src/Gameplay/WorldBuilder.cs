@@ -52,12 +52,7 @@ namespace Game.Gameplay
             obstacleData = new BuildingBase[worldWidth, worldHeight];
             pathFinder.Init(worldWidth, worldHeight);
 
-            // Entry points are seeded for every column before obstacles exist, so until the first
-            // UpdateMap on row 0 they still list columns that a level obstacle blocks.
             for (int x = 0; x < worldWidth; x++) {
-                castleEntryPoints.Add(new Node(x, 0));
-                escapeEntryPoints.Add(new Node(x, worldHeight - 1));
-
                 for (int y = 0; y < worldHeight; y++) {
                     Vector3 position = new Node(x, y).GetWorldPosition();
                     Instantiate(prefabLibrary.GroundTiles.GetRandomMember(), position, Quaternion.identity, staticObjectsHolder);
@@ -75,6 +70,9 @@ namespace Game.Gameplay
                     }
                 }
             }
+
+            // Entry points are the free cells of row 0 and the far row, once obstacles stand.
+            UpdateEntryPoints();
 
             // sideborders
             for (int y = -1; y < worldHeight; y++) {
@@ -194,23 +192,25 @@ namespace Game.Gameplay
 
         void UpdateMap(Node node)
         {
-            // Entry points are rebuilt only when row 0 changes, and then both lists are rebuilt
-            // together.
-            if (node.y == 0)
+            // Entry points are rebuilt when row 0 or the far row changes, both lists together.
+            if (node.y == 0 || node.y == worldHeight - 1)
             {
-                castleEntryPoints.Clear();
-                escapeEntryPoints.Clear();
-
-                // Escape points on the top row are refreshed only in this branch, so a build on
-                // the top row alone leaves them as they were.
-                for (int i = 0; i < worldWidth; i++)
-                {
-                    if (!pathFinder.GetGridValue(i, 0)) castleEntryPoints.Add(new Node(i, 0));
-                    if (!pathFinder.GetGridValue(i, worldHeight - 1)) escapeEntryPoints.Add(new Node(i, worldHeight - 1));
-                }
+                UpdateEntryPoints();
             }
 
             if (MapUpdatedEvent != null) MapUpdatedEvent(node);
+        }
+
+        void UpdateEntryPoints()
+        {
+            castleEntryPoints.Clear();
+            escapeEntryPoints.Clear();
+
+            for (int i = 0; i < worldWidth; i++)
+            {
+                if (!pathFinder.GetGridValue(i, 0)) castleEntryPoints.Add(new Node(i, 0));
+                if (!pathFinder.GetGridValue(i, worldHeight - 1)) escapeEntryPoints.Add(new Node(i, worldHeight - 1));
+            }
         }
 
         /// <summary>

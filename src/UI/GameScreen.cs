@@ -388,8 +388,8 @@ namespace Game.UI
         }
 
         /// <summary>
-        /// The selection is cleared only when it is null or cannot be manipulated. A manipulable
-        /// building stays selected, and in both branches its line renderer is switched on.
+        /// The selection is cleared only when it is null or cannot be manipulated, and its line
+        /// renderer is switched off. A manipulable building stays selected with its line shown.
         /// </summary>
         private void OnBuildingDeselected()
         {
@@ -400,7 +400,7 @@ namespace Game.UI
                 demolishBuildingButton.gameObject.SetActive(false);
                 if (selectedBuilding != null)
                 {
-                    selectedBuilding.ToggleLineRenderer(true);
+                    selectedBuilding.ToggleLineRenderer(false);
                 }
                 selectedBuilding = null;
             }

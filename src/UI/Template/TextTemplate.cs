@@ -39,4 +39,43 @@ namespace Game.UI.Template
             targetText.fontStyle              = textTemplateData.FontStyle;
         }
     }
+
+    /// <summary>
+    /// Stores common text property
+    /// </summary>
+    [CreateAssetMenu(menuName = "Data/Text Template Data")]
+    class TextTemplateData : ScriptableObject
+    {
+        [SerializeField] TMP_FontAsset font;
+
+        [SerializeField] float size;
+
+        [SerializeField] float sizeMin;
+
+        [SerializeField] float sizeMax;
+
+        [SerializeField] bool enableAutoSizing;
+
+        [SerializeField] Color color = Color.white;
+
+        [SerializeField] Material material;
+
+        [SerializeField] FontStyles fontStyle;
+
+        public TMP_FontAsset Font => font;
+
+        public float Size => size;
+
+        public float SizeMin => sizeMin;
+
+        public float SizeMax => sizeMax;
+
+        public bool EnableAutoSizing => enableAutoSizing;
+
+        public Color Color => color;
+
+        public Material Material => material;
+
+        public FontStyles FontStyle => fontStyle;
+    }
 }

@@ -1,0 +1,14 @@
+namespace Game.Character
+{
+    public enum CharacterType
+    {
+        Villager,
+        Adventurer,
+        Elite,
+        Mercenary,
+        Soldier,
+        King,
+        Jester,
+        Queen
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Data
+{
+	public enum DestinationType
+	{
+		Castle,
+		Building,
+		Escape,
+		MoveFoward
+	}
+}

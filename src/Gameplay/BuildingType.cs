@@ -1,0 +1,9 @@
+namespace Game.Gameplay
+{
+	public enum BuildingType
+	{
+		Archer,
+		Bomb,
+		Blocker
+	}
+}

@@ -1,0 +1,8 @@
+namespace Game.Gameplay
+{
+	public enum ParticleType
+	{
+		SplashDamage,
+		Explosion
+	}
+}
