@@ -87,10 +87,11 @@ namespace Game.Tests
             Assert.Equal(money, game.Money);
             Assert.Equal(2, Play.Run("look DynamicObjectsHolder").Split("ArcherTower(Clone)").Length);
 
-            // Too little money: no build mode.
-            for (int x = 0; game.Money >= Settings.GetBuildingData(BuildingType.Archer).Upgrades[0].Cost; x++)
-                Play.Build("Archer", x, 1);
+            // A second tower: the placing tutorial is not told again. Then too little money: no
+            // build mode.
+            Assert.Contains("no active button Skip", Play.Run("click Archer", "mouse 0 10", "press 0", "click Skip"));
             money = game.Money;
+            Assert.True(money < Settings.GetBuildingData(BuildingType.Archer).Upgrades[0].Cost);
             Assert.Contains("no active button Build", Play.Run("click Archer", "click Build"));
             Assert.Equal(money, game.Money);
         }
