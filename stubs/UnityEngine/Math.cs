@@ -129,19 +129,12 @@ public static class Mathf
 
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
-    public static float Sqrt(float f) => (float)Math.Sqrt(f);
-    public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int i) => Math.Abs(i);
-    public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-    public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => Clamp(value, 0f, 1f);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float Ceil(float f) => (float)Math.Ceiling(f);
-    public static int RoundToInt(float f) => (int)Math.Round(f);
 
     public static float PingPong(float t, float length)
     {
@@ -149,9 +142,6 @@ public static class Mathf
         float r = Clamp(t - (float)Math.Floor(t / l2) * l2, 0f, l2);
         return length - Math.Abs(r - length);
     }
-
-    public static bool Approximately(float a, float b) =>
-        Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 }
 
 // One generator with a fixed seed, so runs repeat; Engine.Reset seeds it again.
@@ -252,7 +242,7 @@ public struct Plane
     public bool Raycast(Ray ray, out float enter)
     {
         float along = Vector3.Dot(ray.direction, normal);
-        if (Mathf.Approximately(along, 0f))
+        if (Math.Abs(along) < 1e-6f)
         {
             enter = 0f;
             return false;

@@ -97,6 +97,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShortcutKeysPressTheirButtonsAndTheAxisMovesTheCamera()
+        {
+            Play.Campaign();
+            Assert.Contains("\"[a] Archer Tower\"", Play.Run("look Archer"));
+
+            Assert.Contains("Build", Play.Run("key a", "look SelectLocationScreen"));
+            Assert.Contains("no object SelectLocationScreen", Play.Run("key x", "look SelectLocationScreen"));
+
+            Transform camera = Object.FindObjectOfType<GameCamera>().transform;
+            float x = camera.position.x;
+            Play.Run("axis Horizontal 1", "wait 0.5");
+            Assert.Equal(x + 15, camera.position.x, 3);
+        }
+
+        [Fact]
         public void WaveSpawnsOnFreeFarRowTilesAndIsCompletedWithTax()
         {
             GameManager game = Play.Campaign();
