@@ -226,9 +226,11 @@ namespace Game.Gameplay
 		private void Select(Vector3 point)
 		{
 			BuildingBase building = WorldBuilder.GetBuilding(point.GetNode());
-			if (selectedBuilding != null && selectedBuilding != building)
+			// As on the game screen, a click on no building keeps a building that can be manipulated.
+			BuildingBase kept = building == null && selectedBuilding != null && selectedBuilding.CanBeManipulated ? selectedBuilding : building;
+			if (selectedBuilding != null && selectedBuilding != kept)
 				selectedBuilding.Deselected();
-			selectedBuilding = building;
+			selectedBuilding = kept;
 
 			EnemyBase enemy = null;
 			if (building != null)

@@ -56,7 +56,8 @@ namespace Game.Tests
             Assert.Contains("Archer Tower", info);
             Assert.Contains("Level: 1", info);
 
-            Play.Run("click Upgrade", "click Skip");
+            // A click on empty ground keeps the tower selected, as its buttons stay.
+            Play.Run("mouse 0 0", "press 0", "click Upgrade", "click Skip");
             Assert.Equal(1, tower.Level);
             Assert.Equal(money -= levels[1].Cost, game.Money);
 
