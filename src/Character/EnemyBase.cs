@@ -241,10 +241,9 @@ namespace Game.Character {
 					Node enemyNode = transform.position.GetNode();
 					Node buildingNode = targetBuilding.transform.position.GetNode();
 					Vector3 direction = new Vector3((buildingNode.x - enemyNode.x), 0, (buildingNode.y - enemyNode.y));
-					// targetPos is rebuilt from the current position each frame. The check below
-					// passes only when enemy and building share a node, since one tile apart gives
-					// 2.5² = 6.25.
-					Vector3 targetPos = transform.position + direction * 2.5f;
+					// The enemy walks to the side of its own tile that faces the building, 2.5 units
+					// from the tile's centre, and attacks from there.
+					Vector3 targetPos = enemyNode.GetWorldPosition() + direction * 2.5f;
 					
 					if (Vector3.SqrMagnitude(transform.position - targetPos) < 3.0f)
 					{

@@ -40,9 +40,7 @@ namespace Game.UI
                 endingCharacter = CharacterUtility.CreateCharacter(CharacterType.King);
                 endingCharacter.Animator.SetInteger("OverrideAnim", (int)CharacterAnimation.King_Dance);
                 endingCharacter.GetComponentInChildren<SkinnedMeshRenderer>().shadowCastingMode = ShadowCastingMode.Off;
-                // The second argument is a Transform turned into bool, true when characterPosition
-                // is set.
-                endingCharacter.transform.SetParent(characterPosition, characterPosition);
+                endingCharacter.transform.SetParent(characterPosition, false);
                 endingCharacter.transform.localPosition = Vector3.zero;
                 endingCharacter.transform.localRotation = Quaternion.identity;
             }

@@ -69,5 +69,23 @@ namespace Game.Tests
             Assert.True(tower.CurrentHealth < tower.Health);
             Assert.Contains("Health: " + tower.CurrentHealth, Play.Run("mouse 20 10", "press 0", "look InfoContent"));
         }
+
+        [Fact]
+        public void MeleeEnemyHitsTheTowerFromTheTileBesideIt()
+        {
+            GameManager game = Play.Campaign();
+            BuildingBase tower = Play.Build("Archer", 2, 1);
+            EnemyStatsData melee = Object.Instantiate(ResourcesManager.GameplaySettings.GetCampaignData(0).EnemyWaves[0].Enemies[0].Enemy);
+            JsonUtility.FromJsonOverwrite("{\"priorities\": [\"Building\"], \"minHealth\": 1000, \"maxHealth\": 1000}", melee);
+
+            var enemy = CharacterUtility.CreateCharacter(melee.EnemyType).gameObject.AddComponent<Grunt>();
+            enemy.Init(0, melee, game);
+            enemy.transform.SetParent(Holder, false);
+            enemy.transform.position = new Vector3(20, 0, 70);
+            Play.Run("wait 15");
+
+            Assert.True(tower.CurrentHealth < tower.Health);
+            Assert.Equal(1, new PathFinder().Distance(enemy.transform.position.GetNode(), new Node(2, 1)));
+        }
     }
 }

@@ -23,13 +23,12 @@ namespace Game.UI.Template
             TextMeshProUGUI targetText = GetComponent<TextMeshProUGUI>();
 
             // Font Data is optional
-            if (textTemplateData.Font == null)
+            if (textTemplateData.Font != null)
             {
-                return;
+                targetText.font                  = textTemplateData.Font;
             }
 
             // Graphic
-            targetText.font                  = textTemplateData.Font;
             targetText.fontSize               = textTemplateData.Size;
             targetText.fontSizeMin  = textTemplateData.SizeMin ;
             targetText.fontSizeMax  = textTemplateData.SizeMax ;
