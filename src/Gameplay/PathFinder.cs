@@ -42,7 +42,7 @@ namespace Game.Gameplay
 		/// Shortest path over free cells from start to end, both included. A blocked start or end,
 		/// or an end no free path reaches, gives an empty array.
 		/// </summary>
-		public Node[] GetPosition(Node start, Node end)
+		public Node[] GetPath(Node start, Node end)
 		{
 			if (GetGridValue(start.x, start.y) || GetGridValue(end.x, end.y))
 				return new Node[0];

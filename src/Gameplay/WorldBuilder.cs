@@ -269,7 +269,7 @@ namespace Game.Gameplay
 
         public Node[] GetWaypoints(Node start, Node end)
         {
-            return pathFinder.GetPosition(start, end);
+            return pathFinder.GetPath(start, end);
         }
 
         Node[] GetWaypointsToCastle(Node start)

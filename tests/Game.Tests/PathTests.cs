@@ -16,7 +16,7 @@ namespace Game.Tests
             for (int y = 0; y < 4; y++)
                 finder.SetGrid(1, y, true);
 
-            Node[] path = finder.GetPosition(new Node(0, 0), new Node(2, 0));
+            Node[] path = finder.GetPath(new Node(0, 0), new Node(2, 0));
 
             // Up the free column, over the top of the wall and down again: 10 steps.
             Assert.Equal(11, path.Length);
@@ -27,7 +27,7 @@ namespace Game.Tests
                 Assert.Equal(1, finder.Distance(path[i - 1], path[i]));
                 Assert.False(finder.GetGridValue(path[i].x, path[i].y));
             }
-            Assert.Single(finder.GetPosition(new Node(3, 3), new Node(3, 3)));
+            Assert.Single(finder.GetPath(new Node(3, 3), new Node(3, 3)));
         }
 
         [Fact]
@@ -38,9 +38,9 @@ namespace Game.Tests
             finder.SetGrid(3, 4, true);
             finder.SetGrid(4, 3, true);
 
-            Assert.Empty(finder.GetPosition(new Node(0, 0), new Node(4, 4)));
-            Assert.Empty(finder.GetPosition(new Node(0, 0), new Node(3, 4)));
-            Assert.Empty(finder.GetPosition(new Node(3, 4), new Node(0, 0)));
+            Assert.Empty(finder.GetPath(new Node(0, 0), new Node(4, 4)));
+            Assert.Empty(finder.GetPath(new Node(0, 0), new Node(3, 4)));
+            Assert.Empty(finder.GetPath(new Node(3, 4), new Node(0, 0)));
             Assert.True(finder.GetGridValue(-1, 0));
             Assert.Equal(2, finder.GetNeigbours(new Node(0, 0)).Length);
         }
