@@ -4,18 +4,18 @@ using UnityEngine;
 public class GameCamera : MonoBehaviour
 {
 	readonly float cameraSpeed = 30;
-	Vector2 limitPosition1;
-	Vector2 limitPosition2;
+	Vector2 minPosition;
+	Vector2 maxPosition;
 	Camera cam;
 	GameManager gameManager;
 
 	/// <summary>
-	/// v1 holds the minimum x/z and v2 the maximum; Mathf.Clamp needs min ≤ max on each axis.
+	/// Limits of x/z; Mathf.Clamp needs min ≤ max on each axis.
 	/// </summary>
-	public void Init(Vector2 v1, Vector2 v2)
+	public void Init(Vector2 min, Vector2 max)
 	{
-		limitPosition1 = v1;
-		limitPosition2 = v2;
+		minPosition = min;
+		maxPosition = max;
 		enabled = true;
 	}
 
@@ -41,8 +41,8 @@ public class GameCamera : MonoBehaviour
 		// Scaled by deltaTime, so the speed is 30 world units per second at full axis input,
 		// whatever the frame rate.
 		float frameSpeed = cameraSpeed * Time.deltaTime;
-		pos.x = Mathf.Clamp(pos.x + h * frameSpeed, limitPosition1.x, limitPosition2.x);
-		pos.z = Mathf.Clamp(pos.z + v * frameSpeed, limitPosition1.y, limitPosition2.y);
+		pos.x = Mathf.Clamp(pos.x + h * frameSpeed, minPosition.x, maxPosition.x);
+		pos.z = Mathf.Clamp(pos.z + v * frameSpeed, minPosition.y, maxPosition.y);
 
 		transform.position = pos;
 	}
