@@ -304,14 +304,14 @@ namespace Game.Character {
             if (currentDestination == DestinationType.Escape)
             {
                 // For example, WorldHeight 12 reports the escape once z passes 120.
-                if (transform.position.z > worldBuilder.WorldHeight * 10)
+                if (transform.position.z > worldBuilder.WorldHeight * WorldBuilder.TileScale)
                 {
                     waveManager.EnemyEscaped(this);
                 }
             }
             else
             {
-                if (transform.position.z < -10.0f)
+                if (transform.position.z < -WorldBuilder.TileScale)
                 {
                     waveManager.EnemyEnterCastle(this);
                 }

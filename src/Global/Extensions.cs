@@ -1,3 +1,4 @@
+using Game.Gameplay;
 using UnityEngine;
 
 namespace Game.Global
@@ -23,12 +24,12 @@ namespace Game.Global
         {
             // Adds half a tile before dividing to round to the nearest tile; x = 14 gives 1, x =
             // 15 gives 2.
-            return new Node((int)(v.x + 5) / 10, (int)(v.z + 5) / 10);
+            return new Node((int)(v.x + 5) / WorldBuilder.TileScale, (int)(v.z + 5) / WorldBuilder.TileScale);
         }
 
         public static Vector3 GetWorldPosition(this Node n)
         {
-            return new Vector3(n.x * 10, 0, n.y * 10);
+            return new Vector3(n.x * WorldBuilder.TileScale, 0, n.y * WorldBuilder.TileScale);
         }
 
         /// <summary>
