@@ -11,8 +11,8 @@ namespace Game.Data
 		[SerializeField, HideInInspector] private bool[] levelLayout;
 
 		/// <summary>
-		/// Compared against enemies that reach the castle; the comparison itself lives outside this
-		/// asset.
+		/// Enemies the castle can take: GameManager starts Life at this value, and the game is lost
+		/// when Life falls below zero.
 		/// </summary>
 		[SerializeField] private int maxEnemyIntoCastleAllowed = 4;
 		[SerializeField] private int startingMoney = 100;

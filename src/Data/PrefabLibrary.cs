@@ -73,8 +73,8 @@ namespace Game.Data
 			switch (type)
 			{
 				case CharacterType.Adventurer:
-					// GetRandomMember comes from Game.Global; its behaviour on an empty array is
-					// decided there, so each array should hold at least one prefab.
+					// GetRandomMember throws on an empty array, so each array should hold at least
+					// one prefab.
 					return adventurers.GetRandomMember();
 				case CharacterType.Elite:
 					return elites.GetRandomMember();
