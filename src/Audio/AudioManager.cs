@@ -16,14 +16,14 @@ namespace Game.Audio {
 		{
 			this.gameManager = gameManager;
 			audioObjectPrefab = ResourcesManager.PrefabLibrary.AudioObjectPrefab;
-			AudioData[] temp = ResourcesManager.AudioLibrary.AudioDatas;
-			audioLibrary = new AudioData[temp.Length];
+			AudioData[] audioDatas = ResourcesManager.AudioLibrary.AudioDatas;
+			audioLibrary = new AudioData[audioDatas.Length];
 
 			// Each entry lands at the index of its own SfxType. The library needs one entry per
 			// type, numbered from zero. A duplicate overwrites another entry, and a type at or
 			// past the array length throws.
 			for (int i = 0; i < audioLibrary.Length; i++) {
-				AudioData data = temp[i];
+				AudioData data = audioDatas[i];
 				audioLibrary[(int)data.AudioType] = data;
 			}
 		}

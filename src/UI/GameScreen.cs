@@ -79,7 +79,7 @@ namespace Game.UI
         {
             this.gameManager = gameManager;
 
-            // Handlers are added here and never removed in the shown code, so calling Init a
+            // Handlers are added here and never removed, so calling Init a
             // second time would make every event fire its handler twice.
             gameManager.BuildModeChangedEvent += OnBuildModeChanged;
             gameManager.MoneyUpdatedEvent     += OnMoneyUpdated;
@@ -189,7 +189,7 @@ namespace Game.UI
         /// </summary>
         private void OnBuildingDestroyed(BuildingBase building)
         {
-            ShowAlert($"Tower has been destroyed!");
+            ShowAlert("Tower has been destroyed!");
             if (building == selectedBuilding)
             {
                 selectedBuilding = null;

@@ -46,7 +46,7 @@ namespace Game.UI
             gameCamera.transform.position = Vector3.zero;
             gameCamera.transform.rotation = Quaternion.identity;
             gameObject.SetActive(true);
-            menuScene.gameObject.SetActive(true);
+            menuScene.SetActive(true);
         }
 
         private void Update()
@@ -69,7 +69,7 @@ namespace Game.UI
 
         public void Deactivate()
         {
-            menuScene.gameObject.SetActive(false);
+            menuScene.SetActive(false);
         }
     }
 }
