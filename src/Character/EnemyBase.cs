@@ -43,8 +43,6 @@ namespace Game.Character {
         private WeaponData weapon;
         private bool isMelee;
 
-        protected EnemyBase() { }
-
         /// <summary>
         /// Needs CharacterSetup on the same object. Picks one weapon data and one weapon model at
         /// random, then scales stats by level.

@@ -4,8 +4,6 @@ namespace Game.Character
 {
     class Grunt : EnemyBase
     {
-        public Grunt() { }
-
         /// <summary>
         /// Advances the shared enemy state machine once per frame.
         /// </summary>
