@@ -79,8 +79,8 @@ namespace Game.UI
         {
             this.gameManager = gameManager;
 
-            // Handlers are added here and never removed, so calling Init a
-            // second time would make every event fire its handler twice.
+            // Handlers are added here and never removed, so calling Init a second time would make
+            // every event fire its handler twice.
             gameManager.BuildModeChangedEvent += OnBuildModeChanged;
             gameManager.MoneyUpdatedEvent     += OnMoneyUpdated;
             gameManager.WaveStartedEvent      += OnWaveStarted;
